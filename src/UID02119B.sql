@@ -138,7 +138,7 @@ INSERT INTO ZZCAPTION (UID_CODE, LABEL_ID, CAPTION) VALUES
     ('UID02119B', 'lbl_USECURITY_RIGHT', 'Security right'), ('UID02119B', 'lbl_USTAGE_CODE', 'Stage'),
     ('UID02119B', 'lbl_UZADD_DATE', 'Added'), ('UID02119B', 'lbl_UZADD_USER', 'Added by'),
     ('UID02119B', 'lbl_UZCHG_DATE', 'Changed'), ('UID02119B', 'lbl_UZCHG_USER', 'Changed by'),
-    ('UID02119B', 'lbl_XUID_CODE', 'Screen'),
+    ('UID02119B', 'lbl_XUID_CODE', 'Screen'), ('UID02119B', 'lbl_UID02119B', 'This screen'),
     ('UID02119B', 'lbl_FIRST', 'First'), ('UID02119B', 'lbl_PREV', 'Previous'), ('UID02119B', 'lbl_NEXT', 'Next'),
     ('UID02119B', 'lbl_LAST', 'Last'), ('UID02119B', 'lbl_NEW', 'New'), ('UID02119B', 'lbl_EDIT', 'Edit'),
     ('UID02119B', 'lbl_DELETE', 'Delete'), ('UID02119B', 'lbl_SAVE', 'Save'), ('UID02119B', 'lbl_CANCEL', 'Cancel'),
