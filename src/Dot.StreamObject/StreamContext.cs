@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,7 +16,8 @@ namespace Dot.StreamObject
     /// </summary>
     public class StreamContext
     {
-        private SqliteConnection _Connection;
+        private string _DbName;
+        private SqliteConnection _Connection = null;
         private SqliteTransaction _Transaction = null;
         private bool _Writeable = false;
 
@@ -26,9 +28,7 @@ namespace Dot.StreamObject
 
         public StreamContext(string DbName)
         {
-            _Connection = new SqliteConnection("Data Source=" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DbName));
-            _Connection.Open();
-            Command("PRAGMA busy_timeout = 30000", new List<object>()).ExecuteNonQuery();
+            _DbName = DbName;
         }
 
         public bool Writeable
@@ -39,6 +39,7 @@ namespace Dot.StreamObject
                 _Writeable = value;
                 if (_Writeable && _Transaction == null)
                 {
+                    _Connection = Open();
                     _Transaction = _Connection.BeginTransaction();
                 }
             }
@@ -71,20 +72,43 @@ namespace Dot.StreamObject
             {
                 _Transaction.Dispose();
                 _Transaction = null;
+                _Connection.Close();
             }
-            _Connection.Close();
         }
 
-        internal SqliteCommand Command(string cSql, IList<object> objValues)
+        private SqliteConnection Open()
         {
-            SqliteCommand objCommand = _Connection.CreateCommand();
-            objCommand.Transaction = _Transaction;
-            objCommand.CommandText = cSql;
+            SqliteConnection objConnection = new SqliteConnection("Data Source=" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, _DbName));
+            objConnection.Open();
+            using (SqliteCommand objCommand = objConnection.CreateCommand())
+            {
+                objCommand.CommandText = "PRAGMA busy_timeout = 30000";
+                objCommand.ExecuteNonQuery();
+            }
+            return objConnection;
+        }
+
+        /// <summary>
+        /// The statement's rows; its values are @p0, @p1, ... and the named ones. Outside a
+        /// transaction the reader has a connection of its own, closed with it.
+        /// </summary>
+        internal SqliteDataReader ExecuteReader(string cSql, IList<object> objValues, IDictionary<string, object> objNamed = null)
+        {
+            SqliteCommand objCommand = new SqliteCommand(cSql, _Connection ?? Open(), _Transaction);
             for (int i = 0; i < objValues.Count; i++)
             {
                 objCommand.Parameters.AddWithValue("@p" + i, objValues[i] ?? DBNull.Value);
             }
-            return objCommand;
+            foreach (KeyValuePair<string, object> objValue in objNamed ?? new Dictionary<string, object>())
+            {
+                objCommand.Parameters.AddWithValue(objValue.Key, objValue.Value);
+            }
+            return objCommand.ExecuteReader(_Connection == null ? CommandBehavior.CloseConnection : CommandBehavior.Default);
+        }
+
+        internal void ExecuteNonQuery(string cSql, IList<object> objValues)
+        {
+            ExecuteReader(cSql, objValues).Close();
         }
 
         public List<EntityObject> RetrieveEntitys(CriteriaRetrieve objCriteria)
@@ -108,7 +132,7 @@ namespace Dot.StreamObject
                 cSql += " LIMIT " + objCriteria.Top;
             }
             List<EntityObject> lstEntitys = new List<EntityObject>();
-            using (SqliteDataReader objReader = Command(cSql, lstValues).ExecuteReader())
+            using (SqliteDataReader objReader = ExecuteReader(cSql, lstValues))
             {
                 while (objReader.Read())
                 {
@@ -193,7 +217,7 @@ namespace Dot.StreamObject
                 cSql = "UPDATE " + cTable + " SET " + string.Join(", ", lstNames.Select((n, i) => n + " = @p" + i))
                     + " WHERE " + KeyCondition(objEntity._ReadKeys).ToSql(lstValues);
             }
-            Command(cSql, lstValues).ExecuteNonQuery();
+            ExecuteNonQuery(cSql, lstValues);
             objEntity.Verified = true;
             objEntity._ReadKeys = Keys(objEntity);
         }
@@ -203,7 +227,7 @@ namespace Dot.StreamObject
             List<object> lstValues = new List<object>();
             string cSql = "DELETE FROM " + Condition.Column(Mapping(Columns(objEntity.GetType())[0]).TableName)
                 + " WHERE " + KeyCondition(objEntity._ReadKeys ?? Keys(objEntity)).ToSql(lstValues);
-            Command(cSql, lstValues).ExecuteNonQuery();
+            ExecuteNonQuery(cSql, lstValues);
             objEntity.Verified = false;
         }
 
@@ -225,7 +249,7 @@ namespace Dot.StreamObject
             List<PropertyInfo> lstColumns = Columns(objEntity.GetType());
             List<object> lstValues = new List<object> { Mapping(lstColumns[0]).TableName };
             Dictionary<string, object> objKeys = new Dictionary<string, object>();
-            using (SqliteDataReader objReader = Command("SELECT name FROM pragma_table_info(@p0) WHERE pk > 0 ORDER BY pk", lstValues).ExecuteReader())
+            using (SqliteDataReader objReader = ExecuteReader("SELECT name FROM pragma_table_info(@p0) WHERE pk > 0 ORDER BY pk", lstValues))
             {
                 while (objReader.Read())
                 {
@@ -289,15 +313,12 @@ namespace Dot.StreamObject
 
         public void Open()
         {
-            SqliteCommand objCommand = _Trans.Command(_CommandText, new List<object>());
-            foreach (Match objMatch in Regex.Matches(_CommandText, "@\\w+"))
+            Dictionary<string, object> objNamed = new Dictionary<string, object>();
+            foreach (Match objMatch in Regex.Matches(_CommandText, "@q\\d+"))
             {
-                if (_Trans._Parameters.ContainsKey(objMatch.Value) && !objCommand.Parameters.Contains(objMatch.Value))
-                {
-                    objCommand.Parameters.AddWithValue(objMatch.Value, _Trans._Parameters[objMatch.Value]);
-                }
+                objNamed[objMatch.Value] = _Trans._Parameters[objMatch.Value];
             }
-            _Reader = objCommand.ExecuteReader();
+            _Reader = _Trans.ExecuteReader(_CommandText, new List<object>(), objNamed);
             _Read = 0;
             MoveNext();
         }

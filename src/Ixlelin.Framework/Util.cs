@@ -151,7 +151,7 @@ namespace Ixlelin.Framework.Util
         internal static List<VContexts> Select(StreamContext objTrans, string cSql, params object[] oValues)
         {
             List<VContexts> lstRows = new List<VContexts>();
-            using (SqliteDataReader objReader = objTrans.Command(cSql, oValues).ExecuteReader())
+            using (SqliteDataReader objReader = objTrans.ExecuteReader(cSql, oValues))
             {
                 while (objReader.Read())
                 {
