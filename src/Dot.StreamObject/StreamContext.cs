@@ -10,9 +10,9 @@ using Mono.Data.Sqlite;
 namespace Dot.StreamObject
 {
     /// <summary>
-    /// A connection to the SQLite database file DbName (relative to the application's folder).
-    /// A Writeable context works in a transaction that Commit ends and starts anew; any other
-    /// holds no transaction between calls.
+    /// The SQLite database file DbName (relative to the application's folder). A Writeable context
+    /// works on one connection in a transaction that Commit ends and starts anew; any other opens a
+    /// connection for each call, so it holds neither a transaction nor a connection between calls.
     /// </summary>
     public class StreamContext
     {
