@@ -75,8 +75,15 @@ namespace Dot.StreamObject
         /// </summary>
         public void Expression(string cColumn, string cText)
         {
-            Add("{0} LIKE {1} ESCAPE '\\'", cColumn,
-                "%" + cText.Replace("\\", "\\\\").Replace("%", "\\%").Replace("_", "\\_") + "%");
+            Add("{0} LIKE {1} ESCAPE '\\'", cColumn, Like(cText));
+        }
+
+        /// <summary>
+        /// The LIKE pattern (escaped with '\') that finds the text anywhere.
+        /// </summary>
+        internal static string Like(string cText)
+        {
+            return "%" + cText.Replace("\\", "\\\\").Replace("%", "\\%").Replace("_", "\\_") + "%";
         }
 
         public Condition NewCondition()

@@ -131,6 +131,7 @@ namespace Dot.StreamObject
             {
                 cSql += " LIMIT " + objCriteria.Top;
             }
+            List<string> lstKeys = KeyColumns(objType);
             List<EntityObject> lstEntitys = new List<EntityObject>();
             using (SqliteDataReader objReader = ExecuteReader(cSql, lstValues))
             {
@@ -148,7 +149,7 @@ namespace Dot.StreamObject
                         }
                     }
                     objEntity.Verified = true;
-                    objEntity._ReadKeys = Keys(objEntity);
+                    objEntity._ReadKeys = Keys(objEntity, lstKeys);
                     lstEntitys.Add(objEntity);
                 }
             }
@@ -174,11 +175,7 @@ namespace Dot.StreamObject
         public void RetrieveEntity(EntityObject objEntity)
         {
             CriteriaRetrieve objCriteria = new CriteriaRetrieve(objEntity.GetType());
-            Condition objCondition = objCriteria.NewCondition();
-            foreach (KeyValuePair<string, object> objKey in Keys(objEntity))
-            {
-                objCondition.Equals(objKey.Key, objKey.Value);
-            }
+            KeyCondition(objCriteria.NewCondition(), Keys(objEntity));
             EntityObject objFound = RetrieveEntity(objCriteria);
             if (objFound != null)
             {
@@ -215,7 +212,7 @@ namespace Dot.StreamObject
             else
             {
                 cSql = "UPDATE " + cTable + " SET " + string.Join(", ", lstNames.Select((n, i) => n + " = @p" + i))
-                    + " WHERE " + KeyCondition(objEntity._ReadKeys).ToSql(lstValues);
+                    + " WHERE " + KeyCondition(new Condition(), objEntity._ReadKeys).ToSql(lstValues);
             }
             ExecuteNonQuery(cSql, lstValues);
             objEntity.Verified = true;
@@ -226,14 +223,13 @@ namespace Dot.StreamObject
         {
             List<object> lstValues = new List<object>();
             string cSql = "DELETE FROM " + Condition.Column(Mapping(Columns(objEntity.GetType())[0]).TableName)
-                + " WHERE " + KeyCondition(objEntity._ReadKeys ?? Keys(objEntity)).ToSql(lstValues);
+                + " WHERE " + KeyCondition(new Condition(), objEntity._ReadKeys ?? Keys(objEntity)).ToSql(lstValues);
             ExecuteNonQuery(cSql, lstValues);
             objEntity.Verified = false;
         }
 
-        private static Condition KeyCondition(Dictionary<string, object> objKeys)
+        private static Condition KeyCondition(Condition objCondition, Dictionary<string, object> objKeys)
         {
-            Condition objCondition = new Condition();
             foreach (KeyValuePair<string, object> objKey in objKeys)
             {
                 objCondition.Equals(objKey.Key, objKey.Value);
@@ -242,23 +238,34 @@ namespace Dot.StreamObject
         }
 
         /// <summary>
-        /// The entity's primary key columns, as the table declares them, with their values.
+        /// The primary key columns of the entity's table, as the table declares them.
         /// </summary>
-        private Dictionary<string, object> Keys(EntityObject objEntity)
+        private List<string> KeyColumns(Type objType)
         {
-            List<PropertyInfo> lstColumns = Columns(objEntity.GetType());
-            List<object> lstValues = new List<object> { Mapping(lstColumns[0]).TableName };
-            Dictionary<string, object> objKeys = new Dictionary<string, object>();
+            List<object> lstValues = new List<object> { Mapping(Columns(objType)[0]).TableName };
+            List<string> lstKeys = new List<string>();
             using (SqliteDataReader objReader = ExecuteReader("SELECT name FROM pragma_table_info(@p0) WHERE pk > 0 ORDER BY pk", lstValues))
             {
                 while (objReader.Read())
                 {
-                    string cName = objReader.GetString(0);
-                    PropertyInfo objProperty = lstColumns.First(p => Mapping(p).ColumnName == cName);
-                    objKeys[cName] = objProperty.GetValue(objEntity);
+                    lstKeys.Add(objReader.GetString(0));
                 }
             }
-            return objKeys;
+            return lstKeys;
+        }
+
+        private Dictionary<string, object> Keys(EntityObject objEntity)
+        {
+            return Keys(objEntity, KeyColumns(objEntity.GetType()));
+        }
+
+        /// <summary>
+        /// The entity's values of the key columns.
+        /// </summary>
+        private static Dictionary<string, object> Keys(EntityObject objEntity, List<string> lstKeys)
+        {
+            List<PropertyInfo> lstColumns = Columns(objEntity.GetType());
+            return lstKeys.ToDictionary(k => k, k => lstColumns.First(p => Mapping(p).ColumnName == k).GetValue(objEntity));
         }
 
         private static List<PropertyInfo> Columns(Type objType)

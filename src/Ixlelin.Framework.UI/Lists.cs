@@ -158,11 +158,11 @@ namespace Ixlelin.Framework.UI
                 objColumn.getDefault(aMapping.TableName, aMapping.ColumnName);
                 lstKeys.Add(objColumn.PK_COLUMN_BIT);
             }
-            _PK_DATA = _Rows.Select(r => string.Join("|", objQuery.AttributeMappings.Where((m, i) => lstKeys[i])
-                .Select(m => ZZGeneral.Base64Encoder(m.ColumnName + "=" + r[objQuery.AttributeMappings.IndexOf(m)])))).ToList();
+            _PK_DATA = _Rows.Select(r => string.Join("|", Enumerable.Range(0, r.Length).Where(i => lstKeys[i])
+                .Select(i => ZZGeneral.Base64Encoder(objQuery.AttributeMappings[i].ColumnName + "=" + r[i])))).ToList();
         }
 
-        internal void Render(HtmlTextWriter objTextWriter)
+        internal void Render(HtmlTextWriter objTextWriter, ZZCaptions objCaptions)
         {
             if (!IsRender)
             {
@@ -170,9 +170,6 @@ namespace Ixlelin.Framework.UI
             }
             int iPage = VIEW_STATUS.getInteger("PAGE");
             bool bPick = WxfLook_Up && AComponent.HasStatus(STATUS_CODE, VIEW_STATUS_CODE == "" ? "VIEW" : VIEW_STATUS_CODE);
-            ZZCaptions objCaptions = new ZZCaptions();
-            objCaptions.DbName = DbName;
-            objCaptions.LoadCaption();
             List<object[]> lstRows = _Rows.Take(PageSize).ToList();
             Table(objTextWriter, Query().AttributeMappings.Select(m => objCaptions.Caption(UID_CODE, "lbl_" + m.Name)), lstRows,
                 i => (_PK_DATA[i] == Pointer_Value ? " class=\"current\"" : "")

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
@@ -136,11 +137,20 @@ namespace Ixlelin.Framework.UI
 
         public void OnInit(HttpContext objHttpContext)
         {
-            foreach (NameValueCollection objValues in new NameValueCollection[] { objHttpContext.Request.QueryString, objHttpContext.Request.Form })
+            Load(_Values, objHttpContext.Request, k => k.StartsWith("ZZ") || k == "LOGON_LANG" || k == "IsPostBack");
+        }
+
+        /// <summary>
+        /// Puts the request's values whose keys fnKey takes into objValues, the form's after the
+        /// query string's.
+        /// </summary>
+        internal static void Load(VContexts objValues, HttpRequest objRequest, Func<string, bool> fnKey)
+        {
+            foreach (NameValueCollection objRequestValues in new NameValueCollection[] { objRequest.QueryString, objRequest.Form })
             {
-                foreach (string cKey in objValues.AllKeys.Where(k => k != null && (k.StartsWith("ZZ") || k == "LOGON_LANG" || k == "IsPostBack")))
+                foreach (string cKey in objRequestValues.AllKeys.Where(k => k != null && fnKey(k)))
                 {
-                    _Values[cKey] = objValues[cKey];
+                    objValues[cKey] = objRequestValues[cKey];
                 }
             }
         }
@@ -199,14 +209,7 @@ namespace Ixlelin.Framework.UI
         public void Create()
         {
             Panels = new WebPanels();
-            HttpRequest objRequest = HttpContext.Current.Request;
-            foreach (NameValueCollection objValues in new NameValueCollection[] { objRequest.QueryString, objRequest.Form })
-            {
-                foreach (string cKey in objValues.AllKeys.Where(k => k != null && k.IndexOf('.') > 0))
-                {
-                    Panels._Values[cKey] = objValues[cKey];
-                }
-            }
+            XStatus.Load(Panels._Values, HttpContext.Current.Request, k => k.IndexOf('.') > 0);
         }
     }
 
@@ -374,7 +377,7 @@ function ZZPick(v){var b=document.getElementById('ZZBrowser'),e=document.forms[0
             objTextWriter.Write("</ul>");
             if (_WxfPanel != null)
             {
-                _WxfPanel.Render(objTextWriter);
+                _WxfPanel.Render(objTextWriter, objCaptions);
             }
             WindowsStatus["IsPostBack"] = "1";
             foreach (string cKey in new string[] { "ZZEventArgs", "ZZEventStatus", "ZZEventStage", "ZZEventOpts" })

@@ -189,8 +189,7 @@ namespace Ixlelin.Framework
                     StringComparison.OrdinalIgnoreCase) || string.Equals(cColumn, m.Name, StringComparison.OrdinalIgnoreCase));
                 if (aMapping != null)
                 {
-                    lstOr.Add(Column(aMapping.TableName, aMapping.ColumnName) + " LIKE " + Parameter("%" + cText.Replace("\\", "\\\\")
-                        .Replace("%", "\\%").Replace("_", "\\_") + "%") + " ESCAPE '\\'");
+                    lstOr.Add(Column(aMapping.TableName, aMapping.ColumnName) + " LIKE " + Parameter(Condition.Like(cText)) + " ESCAPE '\\'");
                 }
             }
             if (lstOr.Count > 0)
