@@ -95,32 +95,6 @@ namespace Ixlelin.UserPanel
                     }
                 }
             }
-            if (!global::Dot.StreamObject.Util.IsNullOrEmpty(_Entity.ITEM_NO))
-            {
-                objRetrieveEntity = new CriteriaRetrieve(typeof(PARTBLMEntity));
-                objRetrieveEntity.Top = 1;
-                objCondition = objRetrieveEntity.NewCondition();
-                objCondition.Equals("ITEM_NO", _Entity.ITEM_NO);
-                _DataPermission.TABLE_NAME = "PARTBLM";
-                _DataPermission.AccessCondition(objCondition);
-                objEntityContainer = base.Trans.RetrieveEntitys(objRetrieveEntity);
-                if (objEntityContainer.Count == 0)
-                {
-                    _Entity.Exceptions.Add(new LogisticException("ITEM_NO", "DataNotFd", _Entity.ITEM_NO));
-                }
-                else
-                {
-                    PARTBLMEntity partEntity2 = (PARTBLMEntity)objEntityContainer[0];
-                    if (partEntity2.Verified)
-                    {
-                        _Entity.ITEM_NO = partEntity2.ITEM_NO;
-                    }
-                    else
-                    {
-                        _Entity.Exceptions.Add(new LogisticException("ITEM_NO", "DataNotFd", _Entity.ITEM_NO));
-                    }
-                }
-            }
             // A blank UOM_CODE is accepted. Only a value that was entered is checked against
             // UOMTBLM.
             if (!global::Dot.StreamObject.Util.IsNullOrEmpty(_Entity.UOM_CODE))

@@ -123,15 +123,19 @@ namespace Dot.StreamObject
             {
                 cSql += " WHERE " + cWhere;
             }
+            List<string> lstKeys = KeyColumns(objType);
             if (objCriteria._OrderBy.Count > 0)
             {
-                cSql += " ORDER BY " + string.Join(", ", objCriteria._OrderBy);
+                // Ties are ordered by the rest of the table's key, in the direction of the first
+                // order column.
+                string cDirection = objCriteria._OrderBy[0].EndsWith(" ASC") ? " ASC" : " DESC";
+                cSql += " ORDER BY " + string.Join(", ", objCriteria._OrderBy.Concat(lstKeys.Select(k => Condition.Column(k))
+                    .Where(k => !objCriteria._OrderBy.Any(o => o.StartsWith(k + " "))).Select(k => k + cDirection)));
             }
             if (objCriteria.Top > 0)
             {
                 cSql += " LIMIT " + objCriteria.Top;
             }
-            List<string> lstKeys = KeyColumns(objType);
             List<EntityObject> lstEntitys = new List<EntityObject>();
             using (SqliteDataReader objReader = ExecuteReader(cSql, lstValues))
             {

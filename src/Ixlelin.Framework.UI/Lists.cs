@@ -112,11 +112,16 @@ namespace Ixlelin.Framework.UI
         private List<string> _PK_DATA = new List<string>();
 
         /// <summary>
-        /// Takes the page asked for (posted as Name + "_PAGE").
+        /// Takes the page asked for (posted as Name + "_PAGE") and the user of the request's live
+        /// block.
         /// </summary>
         public void OnInit(HttpContext objHttpContext)
         {
             VIEW_STATUS["PAGE"] = objHttpContext.Request[Name + "_PAGE"] ?? "0";
+            ZZLiveBlock = objHttpContext.Request["ZZLiveBlock"] ?? "";
+            XLiveManagement objLiveManagement = XLiveManagement.getInstance();
+            objLiveManagement.DbName = DbName;
+            ZZLOGON_ID = objLiveManagement[ZZLiveBlock].getValue("LOGON_ID");
         }
 
         private ZZQLite Query()
@@ -142,10 +147,17 @@ namespace Ixlelin.Framework.UI
         }
 
         /// <summary>
-        /// Reads the page's rows, and one more to know whether a next page follows.
+        /// Reads the page's rows, and one more to know whether a next page follows; a user without
+        /// the ACCESS right on the screen gets none.
         /// </summary>
         public void Process()
         {
+            ZZDocsPermission objDocsPermission = new ZZDocsPermission();
+            objDocsPermission.Trans = Trans;
+            if (!objDocsPermission.AccessRight(UID_CODE, ZZLOGON_ID, "ACCESS"))
+            {
+                return;
+            }
             int iPage = VIEW_STATUS.getInteger("PAGE");
             ZZQLite objQuery = Query();
             objQuery._Restrict = (iPage + 1) * PageSize + 1;

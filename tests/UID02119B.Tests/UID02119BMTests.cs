@@ -64,6 +64,7 @@ namespace Ixlelin.UserPanel.Tests
         {
             UID02119BM objLogic = Logic();
             Assert.Equal("A-100", objLogic.Retrieves(Event("FIRST"), Entity("C001")).ITEM_NO);
+            Assert.Equal("B-300", objLogic.Retrieves(Event("LAST"), Entity("C001")).ITEM_NO);
             UID02119BE objLast = objLogic.Retrieves(Event("LAST"), Entity(""));
             Assert.Equal("C002", objLast.CUS_CODE);
             Assert.Equal("2026/02/01 08:30:00", objLast.UZADD_DATE);
@@ -84,6 +85,7 @@ namespace Ixlelin.UserPanel.Tests
             UID02119BM objLogic = Logic();
             Assert.Equal("C002", objLogic.Retrieves(Event("FIRST"), Entity("")).CUS_CODE);
             Assert.Equal("C001", objLogic.Retrieves(Event("LAST"), Entity("")).CUS_CODE);
+            Assert.Equal("B-300", objLogic.Retrieves(Event("FIRST"), Entity("C001")).ITEM_NO);
         }
 
         [Fact]
@@ -131,9 +133,7 @@ namespace Ixlelin.UserPanel.Tests
         public void AddNew_refuses_an_unknown_item_or_unit_an_existing_key_and_a_user_without_the_right()
         {
             UID02119BM objLogic = Logic();
-            string cCodes = Codes(objLogic.AddNew(Entity("C001", "Z-999", "G-1", "LTR")));
-            Assert.Contains("ITEM_NO DataNotFd", cCodes);
-            Assert.Contains("UOM_CODE DataNotFd", cCodes);
+            Assert.Equal("ITEM_NO DataNotFd;UOM_CODE DataNotFd", Codes(objLogic.AddNew(Entity("C001", "Z-999", "G-1", "LTR"))));
             Assert.Equal("CUS_CODE DataExist", Codes(objLogic.AddNew(Entity("C001", "A-100", "X-BOLT-8"))));
             Assert.Equal("UID02119B NotAddnewRight", Codes(Logic("VIEWER").AddNew(Entity("C001", "A-100", "G-1"))));
             Assert.Equal(4L, Scalar("SELECT COUNT(*) FROM CUSITEM"));

@@ -176,6 +176,14 @@ namespace Ixlelin.UserPanel.Tests
         }
 
         [Fact]
+        public void A_user_without_the_access_right_sees_no_rows_and_is_refused_browsing()
+        {
+            string cPage = Request("ZZLiveBlock=LB-NOBODY&UID02119A.XBPN_CODE=C001&ZZEventArgs=FIRST&ZZEventStatus=VIEW");
+            Assert.Contains("<li>This screen: no right to open this screen </li>", cPage);
+            Assert.DoesNotContain("<td>X-BOLT-8</td>", cPage);
+        }
+
+        [Fact]
         public void Leaving_the_item_fills_its_names_and_unit()
         {
             Assert.Equal("{\"Txt_CUSITEM_ITEM_NAME1\":\"Hex nut M8\",\"Txt_CUSITEM_ITEM_NAME2\":\"Zinc plated\",\"Txt_CUSITEM_UOM_CODE\":\"PCS\"}",
