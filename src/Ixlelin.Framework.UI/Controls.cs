@@ -178,7 +178,7 @@ namespace Ixlelin.Framework.UI
         }
 
         /// <summary>
-        /// While editable: the blur handler, and the Browser's button that opens its list.
+        /// While editable: the blur handler.
         /// </summary>
         internal override void RenderEvents(HtmlTextWriter objTextWriter, bool bEditable)
         {
@@ -188,6 +188,9 @@ namespace Ixlelin.Framework.UI
             }
         }
 
+        /// <summary>
+        /// While editable, the Browser's button that opens its list follows the field.
+        /// </summary>
         internal override void Render(HtmlTextWriter objTextWriter, string cStatus)
         {
             base.Render(objTextWriter, cStatus);
