@@ -189,7 +189,7 @@ namespace Ixlelin.UserPanel
             oZZQLite.Make();
             QueryRows queryRows = new QueryRows(base.Trans);
             queryRows.CommandText = oZZQLite.SQLStatement;
-            queryRows.Top = 10;
+            queryRows.Top = sqlStatement.Restrict;
             queryRows.Open();
             Wxf wxf = new Wxf();
             wxf.XDeclareStart();
@@ -270,18 +270,18 @@ namespace Ixlelin.UserPanel
                     }
                 case "NEXT":
                     {
-                        // If the client sent no P_DATA, NEXT steps from the CUS_CODE on screen.
-                        // Otherwise it steps from P_DATA. For example, with ascending order and
-                        // P_DATA "C100", the query returns the first code greater than "C100".
+                        // If the client sent no P_DATA, NEXT steps from the key of the record on
+                        // screen. Otherwise it steps from P_DATA. For example, with ascending order
+                        // and P_DATA "C100", the query returns the first code greater than "C100".
                         if (_Entity.P_DATA == "")
                         {
                             if (aOrderDir)
                             {
-                                objCondition.GreaterThan("CUS_CODE", _Entity.CUS_CODE);
+                                StepCondition(objCondition, _Entity, true);
                             }
                             else
                             {
-                                objCondition.LessThan("CUS_CODE", _Entity.CUS_CODE);
+                                StepCondition(objCondition, _Entity, false);
                             }
                         }
                         else if (aOrderDir)
@@ -299,11 +299,11 @@ namespace Ixlelin.UserPanel
                     {
                         if (aOrderDir)
                         {
-                            objCondition.LessThan("CUS_CODE", _Entity.CUS_CODE);
+                            StepCondition(objCondition, _Entity, false);
                         }
                         else
                         {
-                            objCondition.GreaterThan("CUS_CODE", _Entity.CUS_CODE);
+                            StepCondition(objCondition, _Entity, true);
                         }
                         // PREV sorts against the browse direction. The nearest earlier record then
                         // comes back first, even though Top may return more rows.
@@ -446,6 +446,33 @@ namespace Ixlelin.UserPanel
             return _Entity;
         }
 
+        /// <summary>
+        /// Adds the records after (bAfter) or before the one on screen in the order of its key
+        /// CUS_CODE, ITEM_NO, CUS_ITEM, which is the browse order: one nested condition for each
+        /// key column, of which one must hold. With the customer held, the step stays inside it.
+        /// </summary>
+        private void StepCondition(Condition objCondition, UID02119BE _Entity, bool bAfter)
+        {
+            string[] cColumns = new string[] { "CUS_CODE", "ITEM_NO", "CUS_ITEM" };
+            string[] cValues = new string[] { _Entity.CUS_CODE, _Entity.ITEM_NO, _Entity.CUS_ITEM };
+            for (int i = 0; i < cColumns.Length; i++)
+            {
+                Condition objStep = objCondition.NewCondition();
+                for (int j = 0; j < i; j++)
+                {
+                    objStep.Equals(cColumns[j], cValues[j]);
+                }
+                if (bAfter)
+                {
+                    objStep.GreaterThan(cColumns[i], cValues[i]);
+                }
+                else
+                {
+                    objStep.LessThan(cColumns[i], cValues[i]);
+                }
+            }
+        }
+
         public UID02119BE AddNew(UID02119BE _Entity)
         {
             if (!_DocsPermission.AccessRight("UID02119B", base.ZZLOGON_ID, "ADDNEW"))
@@ -542,6 +569,9 @@ namespace Ixlelin.UserPanel
             {
                 return _Entity;
             }
+            // Verify changes the table name to PARTBLM or UOMTBLM; the update filter applies the
+            // user's rights on CUSITEM.
+            _DataPermission.TABLE_NAME = "CUSITEM";
             objRetrieveEntity = new CriteriaRetrieve(typeof(CUSITEMEntity));
             objCondition = objRetrieveEntity.NewCondition();
             objCondition.Equals("CUS_CODE", _Entity.CUS_CODE);

@@ -80,8 +80,9 @@ namespace Ixlelin.UserPanel
                     _XEventArgs.Data["LOOKUP_DATA"] = _UID02119BV.ZZLookup;
                     _XEventArgs.Data["LOOKUP_COLUMN_NAME"] = "CUS_CODE";
                     _UID02119BV.ZZPanels["UID02119B", "lookup"] = _UID02119BV.ZZLookup;
-                    // This stores the lookup text, not a column name, under "column".
-                    _UID02119BV.ZZPanels["UID02119B", "column"] = _UID02119BV.ZZLookup;
+                    // The empty option is stored, so ACTIVETAB restores it and this fallback runs
+                    // again.
+                    _UID02119BV.ZZPanels["UID02119B", "column"] = _UID02119BV.ZZWebOption;
                 }
             }
             else if (cDefined_Code == "PICKUP")
@@ -301,9 +302,12 @@ namespace Ixlelin.UserPanel
             }
             finally
             {
-                // Close runs on every path; this assumes the StreamContext constructor succeeded,
-                // otherwise Trans is not the one just created.
-                Trans.Close();
+                // Close runs on every path where the StreamContext constructor succeeded; otherwise
+                // Trans is still null.
+                if (Trans != null)
+                {
+                    Trans.Close();
+                }
 
                 ZZTrace.Debug(ZFILE_NAME, "Finally");
             }

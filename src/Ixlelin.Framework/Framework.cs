@@ -56,11 +56,13 @@ namespace Ixlelin.Framework
     /// <summary>
     /// A user's data access to a table (table ZZDATA_ACCESS): a row is the user's when each of its
     /// ZSECURITY_CODE1..6 equals the user's SECURITY_CODE1..6 that is not empty; the user may change
-    /// or delete it when its ZSECURITY_RIGHT is no more than the user's SECURITY_RIGHT.
+    /// or delete it when its ZSECURITY_RIGHT is no more than the user's SECURITY_RIGHT. The conditions
+    /// apply the access for TABLE_NAME, loaded anew when another table's is loaded.
     /// </summary>
     public class ZZDataPermission : BLogic
     {
         private string _TABLE_NAME = "";
+        private string _ACCESS_TABLE = "";
         private VContexts _ACCESS_AUTH = new VContexts();
 
         public string TABLE_NAME
@@ -82,10 +84,15 @@ namespace Ixlelin.Framework
             List<VContexts> lstRows = ZZGeneral.Select(Trans,
                 "SELECT * FROM ZZDATA_ACCESS WHERE LOGON_ID = @p0 AND TABLE_NAME = @p1", ZZLOGON_ID, TABLE_NAME);
             _ACCESS_AUTH = lstRows.Count > 0 ? lstRows[0] : new VContexts();
+            _ACCESS_TABLE = TABLE_NAME;
         }
 
         public void AccessCondition(Condition objCondition)
         {
+            if (_ACCESS_TABLE != TABLE_NAME)
+            {
+                DataAccessRight();
+            }
             for (int i = 1; i <= 6; i++)
             {
                 string cCode = _ACCESS_AUTH.getValue("SECURITY_CODE" + i);

@@ -70,7 +70,9 @@ namespace Ixlelin.UserPanel.Tests
             Assert.Equal("2026/02/01 08:30:00", objLast.UZADD_DATE);
             Assert.Equal("", objLast.UZCHG_DATE);
             Assert.Equal("C002", objLogic.Retrieves(Event("NEXT"), new UID02119BE { P_DATA = "C001" }).CUS_CODE);
-            Assert.Equal("CUS_CODE DataEOF", Codes(objLogic.Retrieves(Event("NEXT"), Entity("C002"))));
+            Assert.Equal("A-200", objLogic.Retrieves(Event("NEXT"), Entity("C001", "A-100", "X-BOLT-8")).ITEM_NO);
+            Assert.Equal("A-200", objLogic.Retrieves(Event("PREV"), Entity("C001", "B-300", "X-WASH-8")).ITEM_NO);
+            Assert.Equal("CUS_CODE DataEOF", Codes(objLogic.Retrieves(Event("NEXT"), Entity("C001", "B-300", "X-WASH-8"))));
             Assert.Equal("CUS_CODE DataBOF", Codes(objLogic.Retrieves(Event("PREV"), Entity("C001"))));
             Assert.Equal("CUS_CODE DataBlank", Codes(objLogic.Retrieves(Event("FIRST"), Entity("C999"))));
             UID02119BE objCancel = objLogic.Retrieves(Event("CANCEL"), Entity("C999"));
@@ -86,6 +88,7 @@ namespace Ixlelin.UserPanel.Tests
             Assert.Equal("C002", objLogic.Retrieves(Event("FIRST"), Entity("")).CUS_CODE);
             Assert.Equal("C001", objLogic.Retrieves(Event("LAST"), Entity("")).CUS_CODE);
             Assert.Equal("B-300", objLogic.Retrieves(Event("FIRST"), Entity("C001")).ITEM_NO);
+            Assert.Equal("A-200", objLogic.Retrieves(Event("NEXT"), Entity("C001", "B-300", "X-WASH-8")).ITEM_NO);
         }
 
         [Fact]
@@ -120,7 +123,6 @@ namespace Ixlelin.UserPanel.Tests
         public void AddNew_adds_the_row_stamped_with_the_users_data_access()
         {
             Scalar("UPDATE ZZDATA_ACCESS SET SECURITY_CODE1 = 'EAST' WHERE LOGON_ID = 'ADMIN'");
-            Scalar("UPDATE PARTBLM SET ZSECURITY_CODE1 = 'EAST'; UPDATE UOMTBLM SET ZSECURITY_CODE1 = 'EAST'");
             UID02119BE objEntity = Logic().AddNew(Entity("C001", " C-400 ", "G-1", "KG"));
             Assert.Empty(objEntity.Exceptions);
             Assert.Equal("C-400", objEntity.ITEM_NO);
@@ -192,8 +194,10 @@ namespace Ixlelin.UserPanel.Tests
             }
             objEventArgs.Data["T1"] = "CUSITEM.ITEM_NO";
             objEventArgs.Data["V1"] = "A-100";
+            Scalar("WITH RECURSIVE N(I) AS (SELECT 10 UNION ALL SELECT I + 1 FROM N WHERE I < 29) "
+                + "INSERT INTO CUSITEM (CUS_CODE, ITEM_NO, CUS_ITEM) SELECT 'C003', 'A-100', 'P' || I FROM N");
             List<Dictionary<string, object>> lstRows = Logic().Search(objEventArgs, new UID02119BE()).Wxf.Rows;
-            Assert.Equal(2, lstRows.Count);
+            Assert.Equal(21, lstRows.Count);
             Assert.Equal("BOLT/008", lstRows[1]["CUS_ITEM"]);
             Assert.Equal(Entity("C002", "A-100", "BOLT/008").PK_DATA, lstRows[1]["PK_DATA"]);
             UID02119BE objEntity = new UID02119BE();

@@ -71,6 +71,8 @@ namespace Ixlelin.UserPanel.Tests
         {
             Assert.Contains(Value("Txt_CUSITEM_ITEM_NO", "A-100"), Request(ADMIN + "&ZZEventArgs=FIRST&ZZEventStatus=VIEW"));
             Assert.Contains(Value("Txt_CUSITEM_CUS_ITEM", "BOLT/008"), Request("ZZLiveBlock=LB-ADMIN&ZZEventArgs=LAST&ZZEventStatus=VIEW"));
+            Assert.Contains(Value("Txt_CUSITEM_ITEM_NO", "A-200"), Request(ADMIN + "&ZZEventArgs=NEXT&ZZEventStatus=VIEW"
+                + "&Txt_CUSITEM_CUS_CODE=C001&Txt_CUSITEM_ITEM_NO=A-100&Txt_CUSITEM_CUS_ITEM=X-BOLT-8"));
             string cPage = Request(ADMIN + "&ZZEventArgs=PREV&ZZEventStatus=VIEW&Txt_CUSITEM_CUS_CODE=C001&Txt_CUSITEM_ITEM_NO=A-100");
             Assert.Contains("<li>Customer: no previous record DataBOF</li>", cPage);
             Assert.Contains(Value("Txt_CUSITEM_ITEM_NO", "A-100"), cPage);
@@ -86,6 +88,8 @@ namespace Ixlelin.UserPanel.Tests
             cPage = Request(ADMIN + "&ZZEventArgs=LOOKUP&ZZEventStatus=VIEW&Txt_Quick_Field=CUSITEM.CUS_ITEM&Txt_Quick_Data=nut");
             Assert.Contains(Value("Txt_CUSITEM_ITEM_NO", "A-200"), cPage);
             Assert.DoesNotContain("<td>X-BOLT-8</td>", cPage);
+            cPage = Request(ADMIN + "&ZZEventArgs=LOOKUP&ZZEventStatus=VIEW&Txt_Quick_Field=&Txt_Quick_Data=C001");
+            Assert.Contains("name=\"UID02119B.column\" value=\"\"", cPage);
         }
 
         [Fact]
