@@ -8,19 +8,19 @@ using Ixlelin.Entity;
 
 namespace Ixlelin.UserPanel
 {
-    public class UID02119BM : Ixlelin.Framework.Business.BLogic
+    public class UID02119BM : BLogic
     {
         private const string ZFILE_NAME = "UID02119BM";
 
         private const string IXLELIN_EDITION = "MIN";
 
-        private global::Dot.StreamObject.CriteriaRetrieve objRetrieveEntity;
+        private CriteriaRetrieve objRetrieveEntity;
 
-        private List<global::Dot.StreamObject.EntityObject> objEntityContainer;
+        private List<EntityObject> objEntityContainer;
 
         private Condition objCondition;
 
-        private Ixlelin.Framework.ZZDefault objDefault = new Ixlelin.Framework.ZZDefault();
+        private ZZDefault objDefault = new ZZDefault();
 
         private ZZDataPermission _DataPermission = new ZZDataPermission();
 
@@ -68,7 +68,7 @@ namespace Ixlelin.UserPanel
             _Entity.CUS_ITEM = _Entity.CUS_ITEM.Trim();
             // The item must exist in PARTBLM, within the user's data access for that table. On a
             // hit, the stored ITEM_NO replaces the typed one.
-            if (!global::Dot.StreamObject.Util.IsNullOrEmpty(_Entity.ITEM_NO))
+            if (!Util.IsNullOrEmpty(_Entity.ITEM_NO))
             {
                 objRetrieveEntity = new CriteriaRetrieve(typeof(PARTBLMEntity));
                 objRetrieveEntity.Top = 1;
@@ -97,7 +97,7 @@ namespace Ixlelin.UserPanel
             }
             // A blank UOM_CODE is accepted. Only a value that was entered is checked against
             // UOMTBLM.
-            if (!global::Dot.StreamObject.Util.IsNullOrEmpty(_Entity.UOM_CODE))
+            if (!Util.IsNullOrEmpty(_Entity.UOM_CODE))
             {
                 objRetrieveEntity = new CriteriaRetrieve(typeof(UOMTBLMEntity));
                 objRetrieveEntity.Top = 1;
@@ -180,7 +180,7 @@ namespace Ixlelin.UserPanel
             // tell whether more rows follow the page. For example, Top 20 gives a limit of 21.
             sqlStatement.Restrict = objEventArgs.Top + 1;
             sqlStatement.Process("QID02119B");
-            Ixlelin.Framework.ZZQLite oZZQLite = sqlStatement.oZZQLite;
+            ZZQLite oZZQLite = sqlStatement.oZZQLite;
             // Up to three filter pairs from the search panel are added. The keys T1 to T3 and V1
             // to V3 must be present in Data.
             oZZQLite.AddXWhereClause("", objEventArgs.Data["T1"], objEventArgs.Data["V1"]);
@@ -381,7 +381,7 @@ namespace Ixlelin.UserPanel
             // A non-empty CUS_CODE always restricts the result to that customer, on top of the
             // navigation condition. Browsing therefore stays inside the current customer whenever
             // one is set.
-            if (!global::Dot.StreamObject.Util.IsNullOrEmpty(_Entity.CUS_CODE))
+            if (!Util.IsNullOrEmpty(_Entity.CUS_CODE))
             {
                 objCondition.Equals("CUS_CODE", _Entity.CUS_CODE);
             }
@@ -425,7 +425,7 @@ namespace Ixlelin.UserPanel
             // Only the first row is shown. Its position depends on the OrderBy chosen above for
             // the current mode.
             CUSITEMEntity cusItemEntity = entities[0];
-            global::Dot.StreamObject.ZZTrace.IXLELIN_DEBUG_LOG = true;
+            ZZTrace.IXLELIN_DEBUG_LOG = true;
             _Entity.CUS_CODE = cusItemEntity.CUS_CODE;
             _Entity.ITEM_NO = cusItemEntity.ITEM_NO;
             _Entity.CUS_ITEM = cusItemEntity.CUS_ITEM;
@@ -503,7 +503,7 @@ namespace Ixlelin.UserPanel
                 _Entity.Exceptions.Add(new LogisticException("CUS_CODE", "DataExist", _Entity.CUS_CODE));
                 return _Entity;
             }
-            cusItemEntity.ZADD_DATE = System.DateTime.Now;
+            cusItemEntity.ZADD_DATE = DateTime.Now;
             cusItemEntity.ZADD_USER = base.ZZLOGON_ID;
             // The table name is set back to CUSITEM before reading the access rights, because
             // Verify changes it to PARTBLM or UOMTBLM. Without this, the new record would get the
@@ -580,13 +580,13 @@ namespace Ixlelin.UserPanel
             // The update filter lets a user read for change only records they are allowed to
             // modify. A record outside those rights reads as not found.
             _DataPermission.UpdateCondition(objCondition);
-            global::Dot.StreamObject.EntityObject entityObject = base.Trans.RetrieveEntity(objRetrieveEntity);
+            EntityObject entityObject = base.Trans.RetrieveEntity(objRetrieveEntity);
             if (entityObject != null)
             {
                 CUSITEMEntity cusItemEntity = (CUSITEMEntity)entityObject;
                 if (cusItemEntity.Verified)
                 {
-                    cusItemEntity.ZCHG_DATE = System.DateTime.Now;
+                    cusItemEntity.ZCHG_DATE = DateTime.Now;
                     cusItemEntity.ZCHG_USER = base.ZZLOGON_ID;
                     // The key fields are written back from the verified input, which can differ
                     // from the stored key only in the form Verify normalised.
@@ -654,7 +654,7 @@ namespace Ixlelin.UserPanel
             // The delete filter limits the lookup to records the user may delete. Others surface
             // as DataNotFd instead of an access error.
             _DataPermission.DeleteCondition(objCondition);
-            global::Dot.StreamObject.EntityObject entityObject = base.Trans.RetrieveEntity(objRetrieveEntity);
+            EntityObject entityObject = base.Trans.RetrieveEntity(objRetrieveEntity);
             if (entityObject != null)
             {
                 if (entityObject.Verified)
