@@ -193,9 +193,8 @@ namespace Ixlelin.UserPanel
             queryRows.Open();
             Wxf wxf = new Wxf();
             wxf.XDeclareStart();
-            foreach (AttributeMapping attributeMapping in oZZQLite.AttributeMappings)
+            foreach (AttributeMapping aMapping in oZZQLite.AttributeMappings)
             {
-                AttributeMapping aMapping = attributeMapping;
                 wxf.XDeclare(aMapping);
             }
             wxf.XDeclareFinal();
@@ -203,35 +202,34 @@ namespace Ixlelin.UserPanel
             column.Trans = base.Trans;
             while (!queryRows.EOF)
             {
-                string text = "";
+                string cPK_DATA = "";
                 wxf.AddNew();
-                int num = 0;
-                foreach (AttributeMapping attributeMapping in oZZQLite.AttributeMappings)
+                int iColumn = 0;
+                foreach (AttributeMapping aMapping in oZZQLite.AttributeMappings)
                 {
-                    AttributeMapping aMapping = attributeMapping;
                     // Result columns are read by position, so the order of AttributeMappings must
                     // match the column order of the generated SELECT.
-                    object obj = queryRows[num];
-                    wxf[aMapping.Name] = obj;
+                    object oValue = queryRows[iColumn];
+                    wxf[aMapping.Name] = oValue;
                     // getDefault reloads the column metadata on each call. PK_COLUMN_BIT below
                     // therefore describes the mapping currently being read, not an earlier one.
                     column.getDefault(aMapping.TableName, aMapping.ColumnName);
                     if (column.PK_COLUMN_BIT)
                     {
-                        if (text != "")
+                        if (cPK_DATA != "")
                         {
-                            text += "|";
+                            cPK_DATA += "|";
                         }
                         // Each primary-key column is stored as one Base64 token of "COLUMN=value",
                         // and the tokens are joined with "|". The "|" separator stays unambiguous
                         // because Base64 output never contains that character.
-                        text += ZZGeneral.Base64Encoder(aMapping.ColumnName + "=" + obj);
+                        cPK_DATA += ZZGeneral.Base64Encoder(aMapping.ColumnName + "=" + oValue);
                     }
-                    num++;
+                    iColumn++;
                 }
                 // PK_DATA is the only per-row key the browse grid gets. A row with no primary-key
                 // columns in the mapping gets an empty string.
-                wxf.PK_DATA = text;
+                wxf.PK_DATA = cPK_DATA;
                 wxf.Update();
                 queryRows.MoveNext();
             }
@@ -319,26 +317,26 @@ namespace Ixlelin.UserPanel
                     {
                         ZZTrace.Debug("UID02119BM", "...LOOKUP_COLUMN_NAME...[" + objEventArgs.Data["LOOKUP_COLUMN_NAME"]);
                         ZZTrace.Debug("UID02119BM", "...LOOKUP_DATA...[" + objEventArgs.Data["LOOKUP_DATA"]);
-                        string text = (string)objEventArgs.Data["LOOKUP_COLUMN_NAME"];
-                        string text2 = (string)objEventArgs.Data["LOOKUP_DATA"];
+                        string cColumn_List = objEventArgs.Data["LOOKUP_COLUMN_NAME"];
+                        string cLookup_Data = objEventArgs.Data["LOOKUP_DATA"];
                         // A trailing ";" is appended so a single column name still goes through
                         // the same split. The last element of the split is then an empty string.
-                        text += ";";
-                        string[] array = (text).Split(';');
-                        for (int i = 0; i < array.Length; i++)
+                        cColumn_List += ";";
+                        string[] cColumns = cColumn_List.Split(';');
+                        for (int i = 0; i < cColumns.Length; i++)
                         {
-                            string columnName = array[i];
+                            string columnName = cColumns[i];
                             // When the event carries more than one data entry, each column gets
                             // its own nested condition, so the terms are grouped separately.
                             // Otherwise the terms go straight onto the root condition.
                             if (objEventArgs.Data.Count > 1)
                             {
                                 Condition condition = objCondition.NewCondition();
-                                condition.Expression(columnName, text2);
+                                condition.Expression(columnName, cLookup_Data);
                             }
                             else
                             {
-                                objCondition.Expression(columnName, text2);
+                                objCondition.Expression(columnName, cLookup_Data);
                             }
                         }
                         criteriaRetrieve.OrderBy("CUS_CODE", aOrderDir);
