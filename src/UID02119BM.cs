@@ -251,19 +251,19 @@ namespace Ixlelin.UserPanel
             // The "ZZOrderByAsc" setting picks the primary browse direction, and it falls back to
             // "YES" (ascending). Every navigation case below builds on this flag, so FIRST and
             // LAST or NEXT and PREV stay mirror images of each other.
-            bool aOrderDir = _Setting.getBoolean("ZZOrderByAsc", "YES");
+            bool bOrderByAsc = _Setting.getBoolean("ZZOrderByAsc", "YES");
             switch (objEventArgs.UDEF_CODE)
             {
                 case "FIRST":
                     {
-                        criteriaRetrieve.OrderBy("CUS_CODE", aOrderDir);
+                        criteriaRetrieve.OrderBy("CUS_CODE", bOrderByAsc);
                         break;
                     }
                 case "LAST":
                     {
                         // LAST reuses the FIRST query with the sort reversed, so the first row
                         // returned is the last one in browse order.
-                        criteriaRetrieve.OrderBy("CUS_CODE", !aOrderDir);
+                        criteriaRetrieve.OrderBy("CUS_CODE", !bOrderByAsc);
                         break;
                     }
                 case "NEXT":
@@ -273,16 +273,9 @@ namespace Ixlelin.UserPanel
                         // and P_DATA "C100", the query returns the first code greater than "C100".
                         if (_Entity.P_DATA == "")
                         {
-                            if (aOrderDir)
-                            {
-                                StepCondition(objCondition, _Entity, true);
-                            }
-                            else
-                            {
-                                StepCondition(objCondition, _Entity, false);
-                            }
+                            StepCondition(objCondition, _Entity, bOrderByAsc);
                         }
-                        else if (aOrderDir)
+                        else if (bOrderByAsc)
                         {
                             objCondition.GreaterThan("CUS_CODE", _Entity.P_DATA);
                         }
@@ -290,33 +283,26 @@ namespace Ixlelin.UserPanel
                         {
                             objCondition.LessThan("CUS_CODE", _Entity.P_DATA);
                         }
-                        criteriaRetrieve.OrderBy("CUS_CODE", aOrderDir);
+                        criteriaRetrieve.OrderBy("CUS_CODE", bOrderByAsc);
                         break;
                     }
                 case "PREV":
                     {
-                        if (aOrderDir)
-                        {
-                            StepCondition(objCondition, _Entity, false);
-                        }
-                        else
-                        {
-                            StepCondition(objCondition, _Entity, true);
-                        }
+                        StepCondition(objCondition, _Entity, !bOrderByAsc);
                         // PREV sorts against the browse direction. The nearest earlier record then
                         // comes back first, even though Top may return more rows.
-                        criteriaRetrieve.OrderBy("CUS_CODE", !aOrderDir);
+                        criteriaRetrieve.OrderBy("CUS_CODE", !bOrderByAsc);
                         break;
                     }
                 case "CANCEL":
                     {
-                        criteriaRetrieve.OrderBy("CUS_CODE", aOrderDir);
+                        criteriaRetrieve.OrderBy("CUS_CODE", bOrderByAsc);
                         break;
                     }
                 case "LOOKUP":
                     {
-                        ZZTrace.Debug("UID02119BM", "...LOOKUP_COLUMN_NAME...[" + objEventArgs.Data["LOOKUP_COLUMN_NAME"]);
-                        ZZTrace.Debug("UID02119BM", "...LOOKUP_DATA...[" + objEventArgs.Data["LOOKUP_DATA"]);
+                        ZZTrace.Debug(ZFILE_NAME, "...LOOKUP_COLUMN_NAME...[" + objEventArgs.Data["LOOKUP_COLUMN_NAME"]);
+                        ZZTrace.Debug(ZFILE_NAME, "...LOOKUP_DATA...[" + objEventArgs.Data["LOOKUP_DATA"]);
                         string cColumn_List = objEventArgs.Data["LOOKUP_COLUMN_NAME"];
                         string cLookup_Data = objEventArgs.Data["LOOKUP_DATA"];
                         // A trailing ";" is appended so a single column name still goes through
@@ -339,7 +325,7 @@ namespace Ixlelin.UserPanel
                                 objCondition.Expression(columnName, cLookup_Data);
                             }
                         }
-                        criteriaRetrieve.OrderBy("CUS_CODE", aOrderDir);
+                        criteriaRetrieve.OrderBy("CUS_CODE", bOrderByAsc);
                         break;
                     }
                 case "ACTIVETAB":
@@ -352,7 +338,7 @@ namespace Ixlelin.UserPanel
                         {
                             objCondition.Equals("CUS_ITEM", _Entity.CUS_ITEM);
                         }
-                        criteriaRetrieve.OrderBy("CUS_CODE", aOrderDir);
+                        criteriaRetrieve.OrderBy("CUS_CODE", bOrderByAsc);
                         break;
                     }
                 default:
@@ -369,7 +355,7 @@ namespace Ixlelin.UserPanel
                         {
                             objCondition.Equals("CUS_ITEM", _Entity.CUS_ITEM);
                         }
-                        criteriaRetrieve.OrderBy("CUS_CODE", aOrderDir);
+                        criteriaRetrieve.OrderBy("CUS_CODE", bOrderByAsc);
                         break;
                     }
             }
@@ -384,7 +370,7 @@ namespace Ixlelin.UserPanel
                 objCondition.Equals("CUS_CODE", _Entity.CUS_CODE);
             }
             List<CUSITEMEntity> entities = base.Trans.RetrieveEntitys<CUSITEMEntity>(criteriaRetrieve);
-            ZZTrace.Debug("UID02119BM", "...123456...[" + entities.Count);
+            ZZTrace.Debug(ZFILE_NAME, "...123456...[" + entities.Count);
             // An empty result is reported by mode. NEXT means past the end, PREV means before the
             // start, and FIRST or LAST mean the table shows nothing to this user.
             if (entities.Count == 0 && objEventArgs.UDEF_CODE == "NEXT")
