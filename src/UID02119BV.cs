@@ -126,7 +126,7 @@ namespace Ixlelin.UserPanel
         public void setValue()
         {
 			// set intance value for every visiable component
-            _UID02119BEntity.CUS_CODE				    = _Convert.ToString((object)objCUSITEM_CUS_CODE.Text);
+            _UID02119BEntity.CUS_CODE				    = _Convert.ToString(objCUSITEM_CUS_CODE.Text);
 			// Link parameters seed the key fields only on the first request. On postback the typed
 			// text wins, so a stale link value cannot overwrite what the user entered.
 			if (_STATUS_DATA["IsPostBack"] == "")
@@ -139,7 +139,7 @@ namespace Ixlelin.UserPanel
 				}
 			}
             // Same first-request rule as the customer code, applied to the company item number.
-            _UID02119BEntity.ITEM_NO				    = _Convert.ToString((object)objCUSITEM_ITEM_NO.Text);
+            _UID02119BEntity.ITEM_NO				    = _Convert.ToString(objCUSITEM_ITEM_NO.Text);
 			if (_STATUS_DATA["IsPostBack"] == "")
 			{
 				if (ZZGeneral.XRequest("lnk_CUSITEM_ITEM_NO") != "")
@@ -148,7 +148,7 @@ namespace Ixlelin.UserPanel
 				}
 			}
             // Same first-request rule, applied to the customer's own item number.
-            _UID02119BEntity.CUS_ITEM				    = _Convert.ToString((object)objCUSITEM_CUS_ITEM.Text);
+            _UID02119BEntity.CUS_ITEM				    = _Convert.ToString(objCUSITEM_CUS_ITEM.Text);
 			if (_STATUS_DATA["IsPostBack"] == "")
 			{
 				if (ZZGeneral.XRequest("lnk_CUSITEM_CUS_ITEM") != "")
@@ -157,9 +157,9 @@ namespace Ixlelin.UserPanel
 				}
 			}
             // Names and unit of measure have no link override and always come from the form.
-            _UID02119BEntity.ITEM_NAME1				    = _Convert.ToString((object)objCUSITEM_ITEM_NAME1.Text);
-            _UID02119BEntity.ITEM_NAME2				    = _Convert.ToString((object)objCUSITEM_ITEM_NAME2.Text);
-            _UID02119BEntity.UOM_CODE				    = _Convert.ToString((object)objCUSITEM_UOM_CODE.Text);
+            _UID02119BEntity.ITEM_NAME1				    = _Convert.ToString(objCUSITEM_ITEM_NAME1.Text);
+            _UID02119BEntity.ITEM_NAME2				    = _Convert.ToString(objCUSITEM_ITEM_NAME2.Text);
+            _UID02119BEntity.UOM_CODE				    = _Convert.ToString(objCUSITEM_UOM_CODE.Text);
 			
 	    }//public void setValue(
 
@@ -170,15 +170,15 @@ namespace Ixlelin.UserPanel
         {
 			
 			// get Visiable web-form value
-            objWebPanels["UID02119B","XCUS_CODE"					] = _Convert.ToString((object)_UID02119BEntity.CUS_CODE					);
-            objWebPanels["UID02119B","XITEM_NO"						] = _Convert.ToString((object)_UID02119BEntity.ITEM_NO					);
-            objWebPanels["UID02119B","XCUS_ITEM"					] = _Convert.ToString((object)_UID02119BEntity.CUS_ITEM					);
-            objCUSITEM_CUS_CODE.Text				    = _Convert.ToString((object)_UID02119BEntity.CUS_CODE				 );
-            objCUSITEM_ITEM_NO.Text				    = _Convert.ToString((object)_UID02119BEntity.ITEM_NO				 );
-            objCUSITEM_CUS_ITEM.Text				    = _Convert.ToString((object)_UID02119BEntity.CUS_ITEM				 );
-            objCUSITEM_ITEM_NAME1.Text				    = _Convert.ToString((object)_UID02119BEntity.ITEM_NAME1				 );
-            objCUSITEM_ITEM_NAME2.Text				    = _Convert.ToString((object)_UID02119BEntity.ITEM_NAME2				 );
-            objCUSITEM_UOM_CODE.Text				    = _Convert.ToString((object)_UID02119BEntity.UOM_CODE				 );
+            objWebPanels["UID02119B","XCUS_CODE"					] = _Convert.ToString(_UID02119BEntity.CUS_CODE					);
+            objWebPanels["UID02119B","XITEM_NO"						] = _Convert.ToString(_UID02119BEntity.ITEM_NO					);
+            objWebPanels["UID02119B","XCUS_ITEM"					] = _Convert.ToString(_UID02119BEntity.CUS_ITEM					);
+            objCUSITEM_CUS_CODE.Text				    = _Convert.ToString(_UID02119BEntity.CUS_CODE				 );
+            objCUSITEM_ITEM_NO.Text				    = _Convert.ToString(_UID02119BEntity.ITEM_NO				 );
+            objCUSITEM_CUS_ITEM.Text				    = _Convert.ToString(_UID02119BEntity.CUS_ITEM				 );
+            objCUSITEM_ITEM_NAME1.Text				    = _Convert.ToString(_UID02119BEntity.ITEM_NAME1				 );
+            objCUSITEM_ITEM_NAME2.Text				    = _Convert.ToString(_UID02119BEntity.ITEM_NAME2				 );
+            objCUSITEM_UOM_CODE.Text				    = _Convert.ToString(_UID02119BEntity.UOM_CODE				 );
             objCUSITEM_USECURITY_CODE1.Text			    = _UID02119BEntity.USECURITY_CODE1					   ;
             objCUSITEM_USECURITY_CODE2.Text			    = _UID02119BEntity.USECURITY_CODE2					   ;
             objCUSITEM_USECURITY_CODE3.Text			    = _UID02119BEntity.USECURITY_CODE3					   ;
@@ -273,8 +273,8 @@ namespace Ixlelin.UserPanel
 			// When any-column lookup is enabled (the default is "YES"), it is offered as the first
 			// choice. The option control is then hidden, so searches fall back to the any-column
 			// path in Render.
-			bool ZZZZ = ZZSettings.getBoolean("ZZLOOKUP_ANY_COLUMN", "YES");
-			if (ZZZZ)
+			bool bLookupAnyColumn = ZZSettings.getBoolean("ZZLOOKUP_ANY_COLUMN", "YES");
+			if (bLookupAnyColumn)
 			{
                 _WebOption.Add("ZZLOOKUP_ANY_COLUMN", _Captions.Caption(UID_CODE, "lbl_ZZLOOKUP_ANY_COLUMN"));
                 _WebOption.STATUS_CODE = "HIDDEN";
@@ -542,7 +542,6 @@ namespace Ixlelin.UserPanel
             // The screen id is shown as fixed text rather than taken from the entity.
             objCUSITEM_XUID_CODE.Text							= "UID02119B";
             oXForm.AuthObject(objCUSITEM_XUID_CODE);
-            _Captions.Caption(UID_CODE,"lbl_XUID_CODE");
             // Dependencies are processed only after every field, custom ones included, has been
             // added to the form.
             _XDepend.Process();
@@ -640,13 +639,13 @@ namespace Ixlelin.UserPanel
                     // Any-column search covers these columns, each prefixed with ";", for example
                     // ";CUSITEM.CUS_CODE;CUSITEM.ITEM_NO;…". Keep this list in step with the
                     // option entries built in OnInit.
-                    string x = "";
-                    x += ";CUSITEM.CUS_CODE";
-                    x += ";CUSITEM.ITEM_NO";
-                    x += ";CUSITEM.CUS_ITEM";
-                    x += ";CUSITEM.ITEM_NAME1";
-                    x += ";CUSITEM.ITEM_NAME2";
-                    x += ";CUSITEM.UOM_CODE";
+                    string cColumn_List = "";
+                    cColumn_List += ";CUSITEM.CUS_CODE";
+                    cColumn_List += ";CUSITEM.ITEM_NO";
+                    cColumn_List += ";CUSITEM.CUS_ITEM";
+                    cColumn_List += ";CUSITEM.ITEM_NAME1";
+                    cColumn_List += ";CUSITEM.ITEM_NAME2";
+                    cColumn_List += ";CUSITEM.UOM_CODE";
 					Dot.StreamObject.ZZTrace.Error(ZFILE_NAME,"lookup_xxxxxx" + _WebOption.Text);
 					// A semicolon in the option text means several columns were picked, so the
 					// whole list is passed through as an any-column search. A single name is
@@ -660,7 +659,7 @@ namespace Ixlelin.UserPanel
 					{
 						if (_WebOption.Text == "ZZLOOKUP_ANY_COLUMN")
 						{
-							_WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN", x, _WebLookup.Text);
+							_WebCellsPanel.AddXWhereClause("ZZLOOKUP_ANY_COLUMN", cColumn_List, _WebLookup.Text);
 						}
 						else
 						{
@@ -672,7 +671,7 @@ namespace Ixlelin.UserPanel
             // All where clauses must be added before Process runs the list query.
             _WebCellsPanel.Process();
 			oWindow.WindowsStatus				= _STATUS_DATA;
-			oWindow.UID_CODE                  = "UID02119B";
+			oWindow.UID_CODE                  = UID_CODE;
             oWindow.Template			      = "";
             oWindow.Trans							= Trans;
 			oWindow.Exceptions					= Exceptions;
