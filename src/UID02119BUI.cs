@@ -320,7 +320,6 @@ namespace Ixlelin.UserPanel
             _UID02119BV.OnInit(objHttpContext);
 
             DbName = _UID02119BV.DbName;
-            DbName = _UID02119BV.DbName;
             ZZEventArgs = _UID02119BV.ZZEventArgs;
             ZZVIEW_STATUS_CODE = _UID02119BV.ZZVIEW_STATUS_CODE;
 
